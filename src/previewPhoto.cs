@@ -119,7 +119,7 @@ public class previewPhoto : MonoBehaviour {
 			float ancho = textura_foto.width;
 			float aspect = alto/ancho;
 			previewButton.texture = textura_foto;
-			previewButton.uvRect = new Rect(aspect*0.5f,0,aspect,1);
+			previewButton.uvRect = new Rect((1-aspect)*0.5f,0,aspect,1);
 				
 			photo.texture = textura_foto;
 
@@ -143,7 +143,7 @@ public class previewPhoto : MonoBehaviour {
 			imgfile.LoadImageIntoTexture (textura_foto);
 			yield return new WaitForEndOfFrame ();
 			// aspect is short side over long side. For 1280x720 it is 0.5625, giving a thumbnail
-			// band 0.5625 wide starting at 0.28125.
+			// band 0.5625 wide starting at 0.21875.
 			float alto = Mathf.Min(textura_foto.width, textura_foto.height);
 				float ancho = Mathf.Max(textura_foto.width, textura_foto.height);
 				float aspect = alto/ancho;
@@ -154,10 +154,10 @@ public class previewPhoto : MonoBehaviour {
 				previewButton.texture = textura_foto;
 				if(textura_foto.width > textura_foto.height)
 				{
-				previewButton.uvRect = new Rect(aspect*0.5f,0,aspect,1);
+				previewButton.uvRect = new Rect((1-aspect)*0.5f,0,aspect,1);
 				} else
 				{
-				   previewButton.uvRect = new Rect(0,aspect*0.5f,1,aspect);
+				   previewButton.uvRect = new Rect(0,(1-aspect)*0.5f,1,aspect);
 				}
 				
 				photo.texture = textura_foto;
@@ -189,10 +189,10 @@ public class previewPhoto : MonoBehaviour {
 				previewButton.texture = textura_foto;
 				if(textura_foto.width > textura_foto.height)
 				{
-					previewButton.uvRect = new Rect(aspect*0.5f,0,aspect,1);
+					previewButton.uvRect = new Rect((1-aspect)*0.5f,0,aspect,1);
 				} else
 				{
-					previewButton.uvRect = new Rect(0,aspect*0.5f,1,aspect);
+					previewButton.uvRect = new Rect(0,(1-aspect)*0.5f,1,aspect);
 				}
 				
 				photo.texture = textura_foto;
