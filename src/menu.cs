@@ -73,10 +73,11 @@ public class menu : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Quits on any pause callback, whether pausing or resuming.
+	/// Quits when the app pauses, not on the callback with false at start or resume.
 	/// </summary>
 	void  OnApplicationPause ( bool pauseStatus  )
 	{
+		if (pauseStatus)
 			Application.Quit();
 	}
 }

@@ -118,6 +118,8 @@ public class previewPhoto : MonoBehaviour {
 			float alto = textura_foto.height;
 			float ancho = textura_foto.width;
 			float aspect = alto/ancho;
+			if (photo.texture != previewButton.texture) Destroy (photo.texture);
+			if (previewButton.texture != textura_foto) Destroy (previewButton.texture);
 			previewButton.texture = textura_foto;
 			previewButton.uvRect = new Rect((1-aspect)*0.5f,0,aspect,1);
 				
@@ -151,6 +153,9 @@ public class previewPhoto : MonoBehaviour {
 				// The thumbnail turns 75% opaque and clickable once a photo exists.
 				previewButton.color = new Color(1,1,1,0.75f);
 				previewButton.GetComponent<Button>().interactable = true;
+				// The textures shown before are let go, all but the one just loaded.
+				if (photo.texture != previewButton.texture) Destroy (photo.texture);
+				if (previewButton.texture != textura_foto) Destroy (previewButton.texture);
 				previewButton.texture = textura_foto;
 				if(textura_foto.width > textura_foto.height)
 				{
@@ -186,6 +191,8 @@ public class previewPhoto : MonoBehaviour {
 				
 				previewButton.color = new Color(1,1,1,0.75f);
 				previewButton.GetComponent<Button>().interactable = true;
+				if (photo.texture != previewButton.texture) Destroy (photo.texture);
+				if (previewButton.texture != textura_foto) Destroy (previewButton.texture);
 				previewButton.texture = textura_foto;
 				if(textura_foto.width > textura_foto.height)
 				{
@@ -260,6 +267,8 @@ public class previewPhoto : MonoBehaviour {
 				tAcum += Time.deltaTime;
 				t = tAcum/transicion;
 			}
+			// The photo shown before is let go, unless the thumbnail or a newer browse shows it.
+			if (photo.texture != previewButton.texture && photo.texture != textura_foto) Destroy (photo.texture);
 			photo.texture = textura_foto;
 			t = 0;
 			tAcum = 0;

@@ -58,7 +58,9 @@ public class waitProcess : MonoBehaviour {
 		_counter --;
 		if (_counter <= 0) {
 			Destroy (_canvasWait);
-			// Once destroyed, the next static call builds a fresh instance with counter zero.
+			// Destroy waits for the frame's end, so the instance is let go now: the next static
+			// call, even in this frame, builds a fresh instance with counter zero.
+			_instance = null;
 			Destroy (this.gameObject);
 		}
 		}

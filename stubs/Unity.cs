@@ -17,10 +17,20 @@ namespace UnityEngine
 		public static bool operator ==(Object a, Object b) => ReferenceEquals(a, b) || (a is null || a.destroyed) && (b is null || b.destroyed);
 		public static bool operator !=(Object a, Object b) => !(a == b);
 
-		public static void Destroy(Object o)
+		static readonly List<Object> doomed = new List<Object>();
+
+		public static void Destroy(Object o) => doomed.Add(o);
+
+		public static void DestroyImmediate(Object o)
 		{
 			if (o is GameObject g) g.Kill();
-			else if (o is Component c) { c.destroyed = true; c.gameObject.components.Remove(c); }
+			else if (o != null) o.destroyed = true;
+		}
+
+		internal static void Sweep()
+		{
+			doomed.ForEach(DestroyImmediate);
+			doomed.Clear();
 		}
 
 		public static void DontDestroyOnLoad(Object o) => (o as GameObject ?? ((Component)o).gameObject).kept = true;
@@ -119,6 +129,7 @@ namespace UnityEngine
 			}
 			foreach (var b in behaviours) if (b != null) Call(b, "Update");
 			foreach (var r in waiting) if (routines.Contains(r) && (r.wait -= deltaTime) <= 0) Advance(r);
+			Object.Sweep();
 			Input.down.Clear();
 			Input.up.Clear();
 		}
@@ -198,7 +209,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Texture2D
+	public class Texture2D : Object
 	{
 		public int width, height;
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }

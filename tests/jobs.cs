@@ -15,7 +15,7 @@ using Xunit;
 public class jobs {
 
 	public jobs () {
-		GameObject.scene.ToList ().ForEach (UnityEngine.Object.Destroy);
+		GameObject.scene.ToList ().ForEach (UnityEngine.Object.DestroyImmediate);
 		foreach (FieldInfo field in new[] { typeof (menu), typeof (host) }.SelectMany (t => t.Assembly.GetTypes ())
 			.SelectMany (t => t.GetFields (BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)).Where (f => !f.IsInitOnly && !f.IsLiteral)) {
 			field.SetValue (null, field.FieldType.IsValueType ? Activator.CreateInstance (field.FieldType) : null);
@@ -120,6 +120,8 @@ public class jobs {
 		Assert.True (Application.hasQuit);
 		Application.hasQuit = false;
 		Player.Send ("OnApplicationPause", false);
+		Assert.False (Application.hasQuit);
+		Player.Send ("OnApplicationPause", true);
 		Assert.True (Application.hasQuit);
 	}
 
@@ -244,7 +246,10 @@ public class jobs {
 		Assert.True (overlay != null);
 		waitProcess.stopWait ();
 		Assert.False (waitProcess.isWait ());
+		waitProcess.startWait ();
+		host.frame ();
 		Assert.True (overlay == null);
+		Assert.True (waitProcess.isWait ());
 	}
 
 	[Fact]
@@ -312,9 +317,11 @@ public class jobs {
 		Assert.Equal (1280, preview.photo.texture.width);
 		run (0.3f);
 		Assert.InRange (preview.photo.color.r, 0.9f, 1);
+		Texture2D browsed = preview.photo.texture;
 		preview.lastPhoto ();
 		run (0.6f);
 		Assert.Equal (720, preview.photo.texture.width);
+		Assert.True (browsed == null && preview.previewButton.texture != null);
 	}
 
 	[Fact]
