@@ -29,9 +29,9 @@ public class waitProcess : MonoBehaviour {
 	
 	void prepare () {
 		_canvasWait = new GameObject ("canvasWait");
-		_canvasWait.AddComponent (typeof(Canvas));
-		(_canvasWait.GetComponent (typeof(Canvas)) as Canvas).renderMode = RenderMode.ScreenSpaceCamera;
-		(_canvasWait.GetComponent (typeof(Canvas)) as Canvas).sortingOrder = 1;
+		_canvasWait.AddComponent<Canvas> ();
+		_canvasWait.GetComponent<Canvas> ().renderMode = RenderMode.ScreenSpaceCamera;
+		_canvasWait.GetComponent<Canvas> ().sortingOrder = 1;
 		// The overlay canvas persists across scene loads on its own, apart from this object.
 		DontDestroyOnLoad (_canvasWait);
 		GameObject canvasWait = null;

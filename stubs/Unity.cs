@@ -70,8 +70,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
-		public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
-
 		internal void Kill()
 		{
 			var children = scene.Where(g => (object)g.transform.parent == transform).ToList();
