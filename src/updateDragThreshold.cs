@@ -7,8 +7,7 @@ public class updateDragThreshold : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Scales the 5 pixel drag threshold by the canvas factor, so a factor of 2 gives 10.
-		int multiplicadorRes = (int)(5 * this.GetComponent<Canvas>().scaleFactor);
-		_eventSystem.pixelDragThreshold = multiplicadorRes;
+		_eventSystem.pixelDragThreshold = (int)(5 * this.GetComponent<Canvas>().scaleFactor);
 	}
 	
 	// Update is called once per frame
